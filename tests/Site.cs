@@ -36,8 +36,8 @@ public class Site
         return Post(changes.Append(isLink ? ("__EVENTTARGET", name) : (id, "x")).ToArray());
     }
 
-    public string Value(string id) =>
-        Regex.Match(Html, "<input[^>]*id=\"[^\"]*" + id + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+    public string Value(string id) => WebUtility.HtmlDecode(Regex.Match(
+        Regex.Match(Html, "<input[^>]*id=\"(\\w+_)?" + id + "\"[^>]*>").Value, "value=\"([^\"]*)\"").Groups[1].Value);
 
     private string NameOf(string id) => id.StartsWith("__") ? id :
         Regex.Match(Html, "name=\"([^\"]*\\$" + id + "|" + id + ")\"").Groups[1].Value is var n && n != "" ? n : id;
