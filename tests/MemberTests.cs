@@ -111,11 +111,12 @@ public class MemberTests
         Assert.Contains($"src=\"{banner}\"", site.Html);
         Assert.Equal(Png, new HttpClient().GetByteArrayAsync(new Uri(new Uri(Site.Url), banner)).Result);
 
-        site.Click("btnSave", ("txtName", name), ("txtStart", "2030-07-01"), ("txtEnd", "2030-07-02"), ("ddStatus", "0"));
+        site.Click("btnSave", ("txtName", name), ("txtStart", "2030-07-01"), ("txtEnd", "2030-07-02"), ("txtContent", "<p>亮点</p>"), ("ddStatus", "0"));
         Assert.EndsWith("/User/ExhibitionList.aspx", site.Path);
         var row = Db.Call("GetExhibitions", ("Keyword", name), ("CreateBy", id), ("PageIndex", 1), ("PageSize", 10)).Rows[0];
         Assert.Equal(banner, row["Banner"]);
         Assert.Equal(0, Convert.ToInt32(row["Status"]));
+        Assert.Equal("<p>亮点</p>", row["Content"]);
 
         site.Get($"User/ExhibitionEdit.aspx?id={row["Id"]}");
         Assert.Equal(name, site.Value("txtName"));

@@ -32,7 +32,7 @@ public class Site
     public string Click(string id, params (string id, string value)[] changes)
     {
         var name = NameOf(id);
-        var isLink = Regex.IsMatch(Html, "__doPostBack\\(&#39;" + Regex.Escape(name) + "&#39;|__doPostBack\\('" + Regex.Escape(name) + "'");
+        var isLink = Html.Contains("__doPostBack(&#39;" + name + "&#39;");
         return Post(changes.Append(isLink ? ("__EVENTTARGET", name) : (id, "x")).ToArray());
     }
 
@@ -40,7 +40,7 @@ public class Site
         Regex.Match(Html, "<input[^>]*id=\"(\\w+_)?" + id + "\"[^>]*>").Value, "value=\"([^\"]*)\"").Groups[1].Value);
 
     private string NameOf(string id) => id.StartsWith("__") ? id :
-        Regex.Match(Html, "name=\"([^\"]*\\$" + id + "|" + id + ")\"").Groups[1].Value is var n && n != "" ? n : id;
+        Regex.Match(Html, "(?:name=\"|__doPostBack\\(&#39;)((?:\\w+\\$)*" + id + ")[\"&]") is { Success: true } m ? m.Groups[1].Value : id;
 
     private string Send(HttpRequestMessage req)
     {

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/User/UserMaster.Master" Inherits="BrideTia.Web.User.ActivityEdit" %>
+<%@ Page Language="C#" ValidateRequest="false" MasterPageFile="~/User/UserMaster.Master" Inherits="BrideTia.Web.User.ActivityEdit" %>
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
   <h2>编辑活动</h2> <a href="ActivityList.aspx">返回列表</a>
   <asp:Label ID="lblMsg" runat="server" CssClass="msg" Visible="false" />

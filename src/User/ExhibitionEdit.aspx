@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/User/UserMaster.Master" Inherits="BrideTia.Web.User.ExhibitionEdit" %>
+<%@ Page Language="C#" ValidateRequest="false" MasterPageFile="~/User/UserMaster.Master" Inherits="BrideTia.Web.User.ExhibitionEdit" %>
 <asp:Content ContentPlaceHolderID="MainContent" runat="server">
   <h2>编辑展会</h2> <a href="ExhibitionList.aspx">返回列表</a>
   <asp:Label ID="lblMsg" runat="server" CssClass="msg" Visible="false" />
