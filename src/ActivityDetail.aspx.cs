@@ -63,7 +63,7 @@ namespace BrideTia.Web
         private string SafeJs(string s)
         {
             if (string.IsNullOrEmpty(s)) return "";
-            return Server.HtmlEncode(s).Replace("'", "\\'");
+            return Server.HtmlEncode(s.Replace("'", "\\'"));
         }
     }
 }

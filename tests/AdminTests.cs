@@ -57,7 +57,7 @@ public class AdminTests
     {
         var site = SignedIn();
         var token = Db.Unique("后台展");
-        var ids = Enumerable.Range(0, 12).Select(i => Db.SaveExhibition(token + i.ToString("00"), createBy: i)).ToList();
+        var ids = Enumerable.Range(0, 12).Select(i => Db.SaveExhibition(token + i.ToString("00"))).ToList();
 
         site.Click("btnSearch", ("txtKw", token));
         Assert.Contains("第 1 / 2 页 &#183; 共 12 条", site.Html);
@@ -102,8 +102,8 @@ public class AdminTests
     {
         var site = SignedIn();
         var token = Db.Unique("后台活动");
-        int id = Db.SaveActivity(token, recommend: false, createBy: 7);
-        Db.SaveActivity(token + "乙", createBy: 8);
+        int id = Db.SaveActivity(token, recommend: false, createBy: 700007);
+        Db.SaveActivity(token + "乙");
 
         site.Get("Admin/ActivityList.aspx");
         site.Click("btnSearch", ("txtKw", token));
@@ -119,7 +119,7 @@ public class AdminTests
         var row = Db.Call("GetActivityById", ("Id", id)).Rows[0];
         Assert.Equal(token + "改", row["Name"]);
         Assert.Equal(3, Convert.ToInt32(row["RecommendOrder"]));
-        Assert.Equal(7, Convert.ToInt32(row["CreateBy"]));
+        Assert.Equal(700007, Convert.ToInt32(row["CreateBy"]));
         Assert.Contains(token + "改", new Site().Get("Activities.aspx"));
     }
 

@@ -38,14 +38,14 @@ public class ProcedureTests
     [Fact]
     public void SaveUpdatesTheRowAndKeepsItsCreateBy()
     {
-        int ex = Db.SaveExhibition(Db.Unique("原名"), createBy: 42);
+        int ex = Db.SaveExhibition(Db.Unique("原名"), createBy: 420042);
         Assert.Equal(ex, Db.SaveExhibition("新名", createBy: 0, id: ex));
         var row = Db.Call("GetExhibitionById", ("Id", ex)).Rows[0];
         Assert.Equal("新名", row["Name"]);
-        Assert.Equal(42, Convert.ToInt32(row["CreateBy"]));
+        Assert.Equal(420042, Convert.ToInt32(row["CreateBy"]));
 
-        int ac = Db.SaveActivity(Db.Unique("活动原名"), createBy: 43);
+        int ac = Db.SaveActivity(Db.Unique("活动原名"), createBy: 430043);
         Db.SaveActivity("活动新名", createBy: 0, id: ac);
-        Assert.Equal(43, Convert.ToInt32(Db.Call("GetActivityById", ("Id", ac)).Rows[0]["CreateBy"]));
+        Assert.Equal(430043, Convert.ToInt32(Db.Call("GetActivityById", ("Id", ac)).Rows[0]["CreateBy"]));
     }
 }

@@ -57,13 +57,13 @@ public class PublicPagesTests
     public void ExhibitionDetailShowsItsStringsAndRegistrationOrNotFound()
     {
         var name = Db.Unique("详情展");
-        int id = Db.SaveExhibition(name, regUrl: "https://reg.example/?a=1&b=2");
+        int id = Db.SaveExhibition(name, regUrl: "https://reg.example/?a=1&b=it's");
 
         var html = site.Get($"ExhibitionDetail.aspx?id={id}");
         Assert.Contains($"<title>{name}</title>", html);
         Assert.Contains("<p>介绍</p>", html);
         Assert.Contains("会展中心", html);
-        Assert.Contains("onclick=\"window.open('https://reg.example/?a=1&amp;b=2')\"", html);
+        Assert.Contains("onclick=\"window.open('https://reg.example/?a=1&amp;b=it\\&#39;s')\"", html);
         Assert.DoesNotContain("展会不存在", html);
 
         Assert.Contains("展会不存在", site.Get("ExhibitionDetail.aspx?id=999999"));
