@@ -15,7 +15,7 @@ public class Site
 
     public string Get(string path) => Send(new HttpRequestMessage(HttpMethod.Get, path));
 
-    /// <summary>Posts the last page's form back, with the given fields (by control ID) changed.</summary>
+    /// <summary>Posts the last page's form to its action, with the given fields (by control ID) changed.</summary>
     public string Post(params (string id, string value)[] changes) => Post(null, changes);
 
     public string Post((string id, byte[] data, string fileName)? file, params (string id, string value)[] changes)
@@ -25,7 +25,8 @@ public class Site
         var form = new MultipartFormDataContent();
         foreach (var f in fields) form.Add(new StringContent(f.Value), f.Key);
         if (file is { } fu) form.Add(new ByteArrayContent(fu.data), NameOf(fu.id), fu.fileName);
-        return Send(new HttpRequestMessage(HttpMethod.Post, Path) { Content = form });
+        var action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+        return Send(new HttpRequestMessage(HttpMethod.Post, new Uri(new Uri(http.BaseAddress, Path), action)) { Content = form });
     }
 
     /// <summary>Clicks a button (by control ID), or a link button, through __EVENTTARGET.</summary>
