@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using MySqlConnector;
 using Xunit;
 
@@ -16,7 +15,7 @@ public class AdminTests
         conn.Open();
         using var cmd = new MySqlCommand("INSERT INTO Admins (UserName, Password) VALUES (@u, @p)", conn);
         cmd.Parameters.AddWithValue("@u", name);
-        cmd.Parameters.AddWithValue("@p", Convert.ToHexString(MD5.HashData("admin123"u8.ToArray())));
+        cmd.Parameters.AddWithValue("@p", Db.Md5("admin123"));
         cmd.ExecuteNonQuery();
         return name;
     }

@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-using System.Text;
 using Xunit;
 
 namespace BrideTia.Tests;
@@ -9,13 +7,19 @@ public class MemberTests
     private static readonly byte[] Png = Convert.FromBase64String(
         "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 
-    /// <summary>A member made through RegisterUser, logged in through the login page.</summary>
-    private static (Site site, int id) Member(bool ex = true, bool ac = true)
+    /// <summary>A user made through RegisterUser with the password "secret1".</summary>
+    private static (string email, int id) NewUser(bool ex, bool ac, string nick)
     {
         var email = Db.Unique("m") + "@test.cn";
-        var md5 = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes("secret1")));
-        int id = Convert.ToInt32(Db.Call("RegisterUser", ("UserName", email), ("NickName", "会员" + email[..9]),
-            ("Password", md5), ("CanExhibition", ex), ("CanActivity", ac)).Rows[0][0]);
+        int id = Convert.ToInt32(Db.Call("RegisterUser", ("UserName", email), ("NickName", nick),
+            ("Password", Db.Md5("secret1")), ("CanExhibition", ex), ("CanActivity", ac)).Rows[0][0]);
+        return (email, id);
+    }
+
+    /// <summary>A new user, logged in through the login page.</summary>
+    private static (Site site, int id) Member(bool ex = true, bool ac = true)
+    {
+        var (email, id) = NewUser(ex, ac, "会员");
         var site = new Site();
         site.Get("Login.aspx");
         site.Click("btnLogin", ("txtUser", email), ("txtPwd", "secret1"), ("txtCode", site.Value("hfCode")));
@@ -37,7 +41,7 @@ public class MemberTests
         site.Get("Register.aspx");
         site.Click("btnSubmit", form.Append(("txtCode", site.Value("hfCode"))).ToArray());
         Assert.Contains("该邮箱已被注册", site.Html);
-        var user = Db.Call("ValidateUser", ("UserName", email), ("Password", Convert.ToHexString(MD5.HashData("secret1"u8.ToArray())))).Rows[0];
+        var user = Db.Call("ValidateUser", ("UserName", email), ("Password", Db.Md5("secret1"))).Rows[0];
         Assert.True(Convert.ToBoolean(user["CanExhibition"]));
         Assert.False(Convert.ToBoolean(user["CanActivity"]));
     }
@@ -45,9 +49,7 @@ public class MemberTests
     [Fact]
     public void LoginRefusesAWrongCodeAndGivesANewOne()
     {
-        var email = Db.Unique("l") + "@test.cn";
-        Db.Call("RegisterUser", ("UserName", email), ("NickName", "登录者"),
-            ("Password", Convert.ToHexString(MD5.HashData("secret1"u8.ToArray()))), ("CanExhibition", false), ("CanActivity", false));
+        var (email, _) = NewUser(false, false, "登录者");
         var site = new Site();
         site.Get("Login.aspx");
         var code = site.Value("hfCode");

@@ -80,6 +80,10 @@ public static class Db
 
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..8];
 
+    /// <summary>The uppercase hex MD5 that the login pages store and compare.</summary>
+    public static string Md5(string password) =>
+        Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(password)));
+
     public static DataTable Call(string proc, params (string name, object value)[] ps)
     {
         using var conn = new MySqlConnection(Conn);
