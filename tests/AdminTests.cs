@@ -69,7 +69,10 @@ public class AdminTests
         site.Click("btnPrev");
         Assert.Contains("第 1 / 2 页", site.Html);
 
-        Assert.Contains("展会已删除", site.Get($"Admin/ExhibitionList.aspx?del={ids[5]}"));
+        var link = site.Href($"ExhibitionList.aspx?del={ids[5]}&");
+        site.Get($"Admin/ExhibitionList.aspx?del={ids[5]}");
+        Assert.Equal(1, Db.Call("GetExhibitionById", ("Id", ids[5])).Rows.Count);
+        Assert.Contains("展会已删除", site.Get("Admin/" + link));
         Assert.Equal(0, Db.Call("GetExhibitionById", ("Id", ids[5])).Rows.Count);
     }
 
@@ -120,6 +123,22 @@ public class AdminTests
         Assert.Equal(3, Convert.ToInt32(row["RecommendOrder"]));
         Assert.Equal(700007, Convert.ToInt32(row["CreateBy"]));
         Assert.Contains(token + "改", new Site().Get("Activities.aspx"));
+
+        site.Get("Admin/ActivityEdit.aspx");
+        site.Click("btnSave", ("txtName", token + "新"));
+        Assert.Contains("活动已创建并保存", site.Html);
+        site.Click("btnSave", ("txtSummary", "再次保存"));
+        Assert.Contains("活动已更新", site.Html);
+        var created = Db.Call("GetActivities", ("Keyword", token + "新"), ("CreateBy", 0), ("PageIndex", 1), ("PageSize", 10));
+        Assert.Equal("再次保存", Assert.Single(created.Rows.Cast<System.Data.DataRow>())["Summary"]);
+
+        site.Get("Admin/ActivityList.aspx");
+        site.Click("btnSearch", ("txtKw", token));
+        var link = site.Href($"ActivityList.aspx?del={id}&");
+        site.Get($"Admin/ActivityList.aspx?del={id}");
+        Assert.Equal(1, Db.Call("GetActivityById", ("Id", id)).Rows.Count);
+        Assert.Contains("活动已删除", site.Get("Admin/" + link));
+        Assert.Equal(0, Db.Call("GetActivityById", ("Id", id)).Rows.Count);
     }
 
     [Fact]

@@ -37,6 +37,10 @@ public class Site
         return Post(changes.Append(isLink ? ("__EVENTTARGET", name) : (id, "x")).ToArray());
     }
 
+    /// <summary>The first link on the page whose address starts with the given text.</summary>
+    public string Href(string start) =>
+        WebUtility.HtmlDecode(Regex.Match(Html, "href=\"(" + Regex.Escape(start) + "[^\"]*)\"").Groups[1].Value);
+
     public string Value(string id) => WebUtility.HtmlDecode(Regex.Match(
         Regex.Match(Html, "<input[^>]*id=\"(\\w+_)?" + id + "\"[^>]*>").Value, "value=\"([^\"]*)\"").Groups[1].Value);
 

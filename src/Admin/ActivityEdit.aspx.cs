@@ -60,6 +60,7 @@ namespace BrideTia.Web.Admin
             else
             {
                 if (Request.QueryString["id"] != null) int.TryParse(Request.QueryString["id"], out EditId);
+                else if (ViewState["EditId"] != null) EditId = (int)ViewState["EditId"];
             }
         }
 
@@ -101,7 +102,8 @@ namespace BrideTia.Web.Admin
                 RecommendOrder = ParseInt(txtOrder.Text, 999),
                 Status = ParseInt(ddStatus.SelectedValue, 1)
             };
-            ActivityDb.Save(a);
+            ViewState["EditId"] = ActivityDb.Save(a);
+            lblMsg.CssClass = "msg";
             ShowMsg(EditId == 0 ? "活动已创建并保存" : "活动已更新");
         }
 

@@ -27,7 +27,7 @@ namespace BrideTia.Web.Admin
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack && Request.QueryString["del"] != null)
+            if (!IsPostBack && Request.QueryString["del"] != null && Request.QueryString["token"] == DeleteToken.Get(Session))
             {
                 int id = 0;
                 if (int.TryParse(Request.QueryString["del"], out id))
