@@ -8,7 +8,7 @@
 <asp:Repeater ID="rpt" runat="server"><ItemTemplate>
   <div class="item"><a href="ActivityDetail.aspx?id=<%# Eval("Id") %>"><%# Thumb(Eval("Banner")) %>
   <b><%# Server.HtmlEncode(Eval("Name").ToString()) %></b></a>
-  <span class="<%# StatusCode(Eval("StartDate")) %>"><%# StatusText(Eval("StartDate")) %></span>
+  <span class="<%# StatusCode(Eval("StartDate"), Eval("EndDate")) %>"><%# StatusText(Eval("StartDate"), Eval("EndDate")) %></span>
   <span><%# DateText(Eval("StartDate")) %></span></div>
 </ItemTemplate></asp:Repeater>
 <asp:Literal ID="emptyBox" runat="server" />

@@ -28,19 +28,19 @@ namespace BrideTia.Web
             return "<img class=\"timg\" src=\"" + Server.HtmlEncode(p) + "\" alt=\"\" />";
         }
 
-        protected string StatusCode(object start)
+        protected string StatusCode(object start, object end)
         {
             DateTime? d = Parse(start);
             DateTime today = DateTime.Today;
             if (!d.HasValue) return "coming";
             if (today < d.Value.Date) return "coming";
-            if (today > d.Value.Date) return "ended";
+            if (today > (Parse(end) ?? d).Value.Date) return "ended";
             return "ongoing";
         }
 
-        protected string StatusText(object start)
+        protected string StatusText(object start, object end)
         {
-            string c = StatusCode(start);
+            string c = StatusCode(start, end);
             return c == "ended" ? "已结束" : (c == "ongoing" ? "进行中" : "即将开始");
         }
 

@@ -33,7 +33,7 @@ namespace BrideTia.Web
                 ? "<div class=\"ph\">活</div>"
                 : "<img class=\"timg\" src=\"" + Server.HtmlEncode(a.Banner) + "\" alt=\"\" />";
             PageTitle = string.IsNullOrEmpty(a.Name) ? "活动详情" : a.Name;
-            StatusTxt = StatusText(a.StartDate);
+            StatusTxt = StatusText(a.StartDate, a.EndDate);
             ActName = a.Name;
             ActDate = FormatActDate(a.StartDate, a.EndDate);
             ActLocation = a.Location;
@@ -51,19 +51,19 @@ namespace BrideTia.Web
             return txt;
         }
 
-        private string StatusText(DateTime? start)
+        private string StatusText(DateTime? start, DateTime? end)
         {
             if (!start.HasValue) return "即将开始";
             DateTime today = DateTime.Today;
             if (today < start.Value.Date) return "即将开始";
-            if (today > start.Value.Date) return "已结束";
+            if (today > (end ?? start).Value.Date) return "已结束";
             return "进行中";
         }
 
         private string SafeJs(string s)
         {
             if (string.IsNullOrEmpty(s)) return "";
-            return Server.HtmlEncode(s.Replace("'", "\\'"));
+            return Server.HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(s));
         }
     }
 }

@@ -64,11 +64,11 @@ namespace BrideTia.Web
             return start.Value.ToString("yyyy-MM-dd") + " 至 " + end.Value.ToString("MM-dd");
         }
 
-        // 报名链接写进 onclick 单引号里时转义单引号，防止破坏属性
+        // 报名链接写进 onclick 单引号里时先按 JS 字符串编码（引号、反斜杠等），再 HTML 编码，防止破坏脚本和属性
         private string SafeJs(string s)
         {
             if (string.IsNullOrEmpty(s)) return "";
-            return Server.HtmlEncode(s.Replace("'", "\\'"));
+            return Server.HtmlEncode(HttpUtility.JavaScriptStringEncode(s));
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace BrideTia.Tests;
@@ -43,13 +45,15 @@ public class PublicPagesTests
     [Fact]
     public void ActivitiesPageListsRecommendedWithStatus()
     {
-        var name = Db.Unique("活动页"); var hidden = Db.Unique("活动页隐藏");
+        var name = Db.Unique("活动页"); var hidden = Db.Unique("活动页隐藏"); var running = Db.Unique("活动页进行");
         Db.SaveActivity(name);
         Db.SaveActivity(hidden, status: 0);
+        Db.SaveActivity(running, start: DateTime.Today.AddDays(-1), end: DateTime.Today.AddDays(1));
 
         var html = site.Get("Activities.aspx");
         Assert.Contains(name, html);
         Assert.Matches("class=\"coming\">即将开始</span>\\s*<span>2030-06-01</span>", html);
+        Assert.Matches(running + "</b></a>\\s*<span class=\"ongoing\">进行中</span>", html);
         Assert.DoesNotContain(hidden, html);
     }
 
@@ -57,13 +61,16 @@ public class PublicPagesTests
     public void ExhibitionDetailShowsItsStringsAndRegistrationOrNotFound()
     {
         var name = Db.Unique("详情展");
-        int id = Db.SaveExhibition(name, regUrl: "https://reg.example/?a=1&b=it's");
+        var regUrl = "https://reg.example/a\\b?c=1&d=it's";
+        int id = Db.SaveExhibition(name, regUrl: regUrl);
 
         var html = site.Get($"ExhibitionDetail.aspx?id={id}");
         Assert.Contains($"<title>{name}</title>", html);
         Assert.Contains("<p>介绍</p>", html);
         Assert.Contains("会展中心", html);
-        Assert.Contains("onclick=\"window.open('https://reg.example/?a=1&amp;b=it\\&#39;s')\"", html);
+        var onclick = WebUtility.HtmlDecode(Regex.Match(html, "onclick=\"([^\"]*)\"").Groups[1].Value);
+        var literal = Regex.Match(onclick, "^window\\.open\\('((?:[^'\\\\]|\\\\.)*)'\\)$");
+        Assert.Equal(regUrl, Regex.Unescape(literal.Groups[1].Value));
         Assert.DoesNotContain("展会不存在", html);
 
         Assert.Contains("展会不存在", site.Get("ExhibitionDetail.aspx?id=999999"));
@@ -74,10 +81,11 @@ public class PublicPagesTests
     public void ActivityDetailShowsItsStringsOrNotFound()
     {
         var name = Db.Unique("详情活动");
-        int id = Db.SaveActivity(name);
+        int id = Db.SaveActivity(name, start: DateTime.Today.AddDays(-1), end: DateTime.Today.AddDays(1));
 
         var html = site.Get($"ActivityDetail.aspx?id={id}");
         Assert.Contains($"<h1>{name}</h1>", html);
+        Assert.Contains("<p><span>进行中</span>", html);
         Assert.Contains("<p>活动介绍</p>", html);
         Assert.DoesNotContain("window.open", html);
         Assert.Contains("活动不存在", site.Get("ActivityDetail.aspx?id=999999"));

@@ -105,8 +105,8 @@ public static class Db
             ("ScheduleHtml", ""), ("ActivityHtml", ""), ("Contact", "联系人"), ("RegUrl", regUrl), ("ActivityRegUrl", ""),
             ("IsRecommend", recommend), ("RecommendOrder", order), ("Status", status), ("CreateBy", createBy)).Rows[0][0]);
 
-    public static int SaveActivity(string name, int status = 1, bool recommend = true, int createBy = 0, int id = 0) =>
-        Convert.ToInt32(Call("SaveActivity", ("Id", id), ("Name", name), ("Category", "活动"), ("StartDate", new DateTime(2030, 6, 1)),
-            ("EndDate", null), ("Location", "报告厅"), ("Banner", ""), ("Summary", ""), ("Content", "<p>活动介绍</p>"), ("ScheduleHtml", ""),
+    public static int SaveActivity(string name, int status = 1, bool recommend = true, int createBy = 0, int id = 0, DateTime? start = null, DateTime? end = null) =>
+        Convert.ToInt32(Call("SaveActivity", ("Id", id), ("Name", name), ("Category", "活动"), ("StartDate", start ?? new DateTime(2030, 6, 1)),
+            ("EndDate", end), ("Location", "报告厅"), ("Banner", ""), ("Summary", ""), ("Content", "<p>活动介绍</p>"), ("ScheduleHtml", ""),
             ("Contact", ""), ("RegUrl", ""), ("IsRecommend", recommend), ("RecommendOrder", 999), ("Status", status), ("CreateBy", createBy)).Rows[0][0]);
 }
