@@ -94,7 +94,10 @@ public class MemberTests
         Assert.Contains("共 1 条", site.Html);
         Assert.DoesNotContain(token + "甲", site.Html);
 
-        html = site.Get($"User/ExhibitionList.aspx?del={gone}");
+        var link = site.Href($"ExhibitionList.aspx?del={gone}&");
+        site.Get($"User/ExhibitionList.aspx?del={gone}");
+        Assert.Equal(1, Db.Call("GetExhibitionById", ("Id", gone)).Rows.Count);
+        html = site.Get("User/" + link);
         Assert.Contains("展会已删除", html);
         Assert.DoesNotContain(token + "乙", html);
         Assert.Equal(0, Db.Call("GetExhibitionById", ("Id", gone)).Rows.Count);
@@ -129,11 +132,11 @@ public class MemberTests
     }
 
     [Fact]
-    public void ActivityListShowsOwnRows()
+    public void ActivityListShowsOwnRowsAndDeletes()
     {
         var (site, id) = Member();
         var token = Db.Unique("我的活动");
-        Db.SaveActivity(token, createBy: id);
+        int mine = Db.SaveActivity(token, createBy: id);
         Db.SaveActivity(token + "他人", createBy: id + 100000);
 
         var html = site.Get("User/ActivityList.aspx");
@@ -141,6 +144,12 @@ public class MemberTests
         Assert.Contains("2030-06-01", html);
         Assert.DoesNotContain(token + "他人", html);
         Assert.Contains("共 1 条", html);
+
+        var link = site.Href($"ActivityList.aspx?del={mine}&");
+        site.Get($"User/ActivityList.aspx?del={mine}");
+        Assert.Equal(1, Db.Call("GetActivityById", ("Id", mine)).Rows.Count);
+        Assert.Contains("活动已删除", site.Get("User/" + link));
+        Assert.Equal(0, Db.Call("GetActivityById", ("Id", mine)).Rows.Count);
     }
 
     [Fact]
@@ -151,8 +160,12 @@ public class MemberTests
         site.Get("User/ActivityEdit.aspx");
         site.Click("btnSave", ("txtName", name), ("txtStart", "2030-08-01T09:30"));
         Assert.Contains("活动已创建并保存", site.Html);
-        var row = Db.Call("GetActivities", ("Keyword", name), ("CreateBy", id), ("PageIndex", 1), ("PageSize", 10)).Rows[0];
+        site.Click("btnSave", ("txtSummary", "再次保存"));
+        Assert.Contains("活动已更新", site.Html);
+        var rows = Db.Call("GetActivities", ("Keyword", name), ("CreateBy", id), ("PageIndex", 1), ("PageSize", 10));
+        var row = Assert.Single(rows.Rows.Cast<System.Data.DataRow>());
         Assert.Equal(new DateTime(2030, 8, 1, 9, 30, 0), row["StartDate"]);
+        Assert.Equal("再次保存", row["Summary"]);
 
         site.Get($"User/ActivityEdit.aspx?id={row["Id"]}");
         Assert.Equal("2030-08-01T09:30", site.Value("txtStart"));
@@ -186,8 +199,11 @@ public class MemberTests
         site.Click("btnSave", ("txtName", "篡改"));
         Assert.Contains("您没有权限编辑该活动", site.Html);
 
-        site.Get($"User/ExhibitionList.aspx?del={ex}");
-        site.Get($"User/ActivityList.aspx?del={ac}");
+        Db.SaveExhibition(token + "自己的", createBy: id);
+        site.Get("User/ExhibitionList.aspx");
+        var delToken = site.Href("ExhibitionList.aspx?del=").Split("token=")[1];
+        site.Get($"User/ExhibitionList.aspx?del={ex}&token={delToken}");
+        site.Get($"User/ActivityList.aspx?del={ac}&token={delToken}");
         Assert.Equal(token, Db.Call("GetExhibitionById", ("Id", ex)).Rows[0]["Name"]);
         Assert.Equal(token, Db.Call("GetActivityById", ("Id", ac)).Rows[0]["Name"]);
     }

@@ -74,6 +74,8 @@ namespace BrideTia.Web.User
             {
                 if (Request.QueryString["id"] != null)
                     int.TryParse(Request.QueryString["id"], out EditId);
+                else if (ViewState["EditId"] != null)
+                    EditId = (int)ViewState["EditId"];   // 新建后再次保存时更新同一条
             }
         }
 
@@ -140,7 +142,8 @@ namespace BrideTia.Web.User
                 Status = ParseInt(ddStatus.SelectedValue, 1)
             };
 
-            ActivityDb.Save(model, user.Id);
+            ViewState["EditId"] = ActivityDb.Save(model, user.Id);
+            lblMsg.CssClass = "msg";
             ShowMsg(EditId == 0 ? "活动已创建并保存" : "活动已更新");
         }
 

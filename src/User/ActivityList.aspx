@@ -11,7 +11,7 @@
       <asp:TemplateField HeaderText="状态"><ItemTemplate><%# Convert.ToInt32(Eval("Status")) == 1 ? "显示" : "隐藏" %></ItemTemplate></asp:TemplateField>
       <asp:TemplateField HeaderText="操作"><ItemTemplate>
         <a href="ActivityEdit.aspx?id=<%# Eval("Id") %>">编辑</a>
-        <a href="ActivityList.aspx?del=<%# Eval("Id") %>" onclick="return confirm('确定删除吗？');">删除</a>
+        <a href="ActivityList.aspx?del=<%# Eval("Id") %>&amp;token=<%# BrideTia.Web.DeleteToken.Get(Session) %>" onclick="return confirm('确定删除吗？');">删除</a>
       </ItemTemplate></asp:TemplateField>
     </Columns>
   </asp:GridView>

@@ -31,7 +31,7 @@ namespace BrideTia.Web.User
             if (!u.CanActivity) { Response.Redirect("Default.aspx"); return; }
 
             // 先处理删除，再绑定列表
-            if (!IsPostBack && Request.QueryString["del"] != null)
+            if (!IsPostBack && Request.QueryString["del"] != null && Request.QueryString["token"] == DeleteToken.Get(Session))
             {
                 int delId = 0;
                 if (int.TryParse(Request.QueryString["del"], out delId))

@@ -18,7 +18,7 @@ namespace BrideTia.Web.User
             var user = Session["User"] as AppUser;
             if (user == null) { Response.Redirect("../Login.aspx"); return; }
             if (!user.CanExhibition) { Response.Redirect("Default.aspx"); return; }
-            if (!IsPostBack && Request.QueryString["del"] != null)
+            if (!IsPostBack && Request.QueryString["del"] != null && Request.QueryString["token"] == DeleteToken.Get(Session))
             {
                 int id = 0;
                 if (int.TryParse(Request.QueryString["del"], out id))
