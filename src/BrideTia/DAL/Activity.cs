@@ -341,7 +341,7 @@ namespace BrideTia.DAL
         {
             SqlParameter p = new SqlParameter(name, type);
             if (size > 0) p.Size = size;
-            p.Value = (value == null || value == DBNull.Value) ? (object)DBNull.Value : value;
+            p.Value = (value == null || value == DBNull.Value) ? DBNull.Value : value;
             return p;
         }
     }
