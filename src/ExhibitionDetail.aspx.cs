@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.UI;
 using BrideTia.DAL;
 
 namespace BrideTia.Web

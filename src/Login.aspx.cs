@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
-using System.Web.UI;
 using System.Web.UI.WebControls;
 using BrideTia.DAL;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using System.Text;
-using System.Web.UI;
 using System.Web.UI.WebControls;
 using BrideTia.DAL;
 

@@ -1,6 +1,5 @@
 using BrideTia.DAL;
 using System;
-using System.Web.UI;
 
 namespace BrideTia.Web.User
 {
